@@ -109,6 +109,8 @@ public class JobTests
         Assert.Equal(new[] { 0, 1, 8, 1, 1, 1 }, Step(0, 0, 4, 0, 1, 1));
         // Herbivore over 30 takes half the 2 plants, over 20 adds a carnivore.
         Assert.Equal(new[] { 1, 3, 1, 1, 0, 0 }, Step(0, 2, 2, 0, 0, 0));
+        // Shares right at a threshold (herbivore 30, water 20) are neither over nor under it.
+        Assert.Equal(new[] { 1, 4, 7, 0, 2, 0 }, Step(0, 3, 5, 0, 2, 0));
     }
 
     [Fact]
@@ -170,12 +172,12 @@ public class JobTests
         Transform camera = Camera.main.transform;
         GameScene.Run("wait 600");
         Vector3 settled = camera.position;
-        GameScene.Run("wait 10");
-        Assert.Equal(settled, camera.position);
         Vector3 offset = settled - GameScene.Player.transform.position;
         Assert.True(settled.y > 4 && System.Math.Abs(offset.x) < 0.2 && System.Math.Abs(offset.z) < 0.2);
         GameScene.Run("drag 5 0");
         Vector3 moved = camera.position;
+        GameScene.Run("wait 10");
+        Assert.Equal(moved, camera.position);
         Assert.NotEqual(settled, moved);
         Assert.Equal(25, moved.x * moved.x + moved.y * moved.y + moved.z * moved.z, 2);
         GameScene.Run("scroll 1");
