@@ -140,7 +140,11 @@ public static class GameScene
     public static string ScreenLine()
     {
         Camera camera = Camera.main;
-        string OnScreen(Vector3 point) => FormattableString.Invariant($"({camera.WorldToScreenPoint(point).x:F0}, {camera.WorldToScreenPoint(point).y:F0})");
+        string OnScreen(Vector3 point)
+        {
+            Vector3 screen = camera.WorldToScreenPoint(point);
+            return FormattableString.Invariant($"({screen.x:F0}, {screen.y:F0})");
+        }
         string highlight = Highlight.enabled ? string.Join(" ", Enumerable.Range(0, 3).Select(i => OnScreen(Highlight.GetPosition(i)))) : "none";
         string sliders = string.Join(" ", Sliders.Where(slider => slider.gameObject.activeSelf)
             .Select(slider => FormattableString.Invariant($"{slider.gameObject.name} {slider.value:F1}")));

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the UI slider and scene loading.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.UI
 {
@@ -35,8 +36,8 @@ namespace UnityEngine.SceneManagement
         {
             if (pending == null)
                 return;
-            foreach (Component component in Component.all.ToArray())
-                Object.Destroy(component.gameObject);
+            foreach (GameObject gameObject in Component.all.Select(component => component.gameObject).Distinct().ToArray())
+                Object.Destroy(gameObject);
             scenes[pending]();
             pending = null;
         }
