@@ -48,11 +48,11 @@ public class Graph : MonoBehaviour
     {
         // entityCounts holds floats, so the division is not integer division. For example, 3 of 12
         // gives 25.
-        carnivoreSlider.value = entityCounts[EntityType.carnivore] / entityCount * 100;
-        herbivoreSlider.value = entityCounts[EntityType.herbivore] / entityCount * 100;
-        plantSlider.value = entityCounts[EntityType.plant] / entityCount * 100;
-        cloudSlider.value = entityCounts[EntityType.cloud] / entityCount * 100;
-        waterSlider.value = entityCounts[EntityType.water] / entityCount * 100;
-        sunlightSlider.value = entityCounts[EntityType.sunlight] / entityCount * 100;
+        carnivoreSlider.value = entityCounts.GetValueOrDefault(EntityType.carnivore) / entityCount * 100;
+        herbivoreSlider.value = entityCounts.GetValueOrDefault(EntityType.herbivore) / entityCount * 100;
+        plantSlider.value = entityCounts.GetValueOrDefault(EntityType.plant) / entityCount * 100;
+        cloudSlider.value = entityCounts.GetValueOrDefault(EntityType.cloud) / entityCount * 100;
+        waterSlider.value = entityCounts.GetValueOrDefault(EntityType.water) / entityCount * 100;
+        sunlightSlider.value = entityCounts.GetValueOrDefault(EntityType.sunlight) / entityCount * 100;
     }
 }

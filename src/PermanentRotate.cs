@@ -7,6 +7,6 @@ public class PermanentRotate : MonoBehaviour
 {
     private void Update()
     {
-        transform.Rotate(transform.up, 10 * Time.deltaTime);
+        transform.Rotate(Vector3.up, 10 * Time.deltaTime);
     }
 }

@@ -53,7 +53,7 @@ public class Region
 
         foreach (var entity in entities)
         {
-            foreach (RelationScriptableObject relation in config.entityRelations[entity.Key])
+            foreach (RelationScriptableObject relation in config.entityRelations.GetValueOrDefault(entity.Key, new List<RelationScriptableObject>()))
             {
                 // Each type's share is a whole-number percentage of every entity in this region.
                 // For example, 2 of 7 gives 28.
@@ -122,6 +122,8 @@ public class Region
 
     public void Spawn(EntityType entityType, int amount)
     {
+        if (!entities.ContainsKey(entityType))
+            return;
         bool spawning = amount > 0;
 
         for (int i = 0; i < Mathf.Abs(amount); i++)

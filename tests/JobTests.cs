@@ -23,6 +23,19 @@ public class JobTests
         Engine.Frame();
     }
 
+    /// <summary>
+    /// Loads the scene again from the data asset with only the entities and relations kept.
+    /// </summary>
+    private static void Reload(System.Func<EntitytScriptableObject, bool> keepEntity, System.Func<RelationScriptableObject, bool> keepRelation)
+    {
+        EntityRelationConfigScriptableObject asset = (EntityRelationConfigScriptableObject)typeof(Config)
+            .GetField("config", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Config.Instance);
+        asset.entities = asset.entities.Where(keepEntity).ToArray();
+        asset.relations = asset.relations.Where(keepRelation).ToArray();
+        SceneManager.LoadScene(GameScene.Name);
+        Engine.Frame();
+    }
+
     private static string Log(System.Action action)
     {
         StringWriter log = new StringWriter();
@@ -38,7 +51,7 @@ public class JobTests
         .ToDictionary(m => m.Groups[1].Value, m => int.Parse(m.Groups[2].Value));
 
     private static int[] WorldCounts() => System.Enum.GetNames<EntityType>()
-        .Select(kind => Regions.Sum(region => Counts(region)[kind])).ToArray();
+        .Select(kind => Regions.Sum(region => Counts(region).GetValueOrDefault(kind))).ToArray();
 
     private static void MouseOver(int region)
     {
@@ -111,6 +124,9 @@ public class JobTests
         Assert.Equal(new[] { 1, 3, 1, 1, 0, 0 }, Step(0, 2, 2, 0, 0, 0));
         // Shares right at a threshold (herbivore 30, water 20) are neither over nor under it.
         Assert.Equal(new[] { 1, 4, 7, 0, 2, 0 }, Step(0, 3, 5, 0, 2, 0));
+        // A kind that no relation starts from changes nothing.
+        Reload(entity => true, relation => relation.type != EntityType.carnivore);
+        Assert.Equal(new[] { 1, 0, 0, 1, 0, 0 }, Step(1, 0, 0, 0, 0, 0));
     }
 
     [Fact]
@@ -119,7 +135,11 @@ public class JobTests
         Load();
         GameScene.Run("give 0");
         int[] counts = WorldCounts();
-        Assert.Equal(counts.Select(count => 100f * count / counts.Sum()), GameScene.Sliders.Select(slider => slider.value));
+        Assert.Equal(counts.Select(count => (float)count / counts.Sum() * 100), GameScene.Sliders.Select(slider => slider.value));
+        // A kind with no entity in the asset shows 0.
+        Reload(entity => entity.type != EntityType.sunlight, relation => true);
+        counts = WorldCounts();
+        Assert.Equal(counts.Select(count => (float)count / counts.Sum() * 100), GameScene.Sliders.Select(slider => slider.value));
     }
 
     [Fact]
@@ -163,6 +183,11 @@ public class JobTests
         Assert.Equal(plants + 1, Counts(Regions[0])["plant"]);
         GameScene.Run("take 2");
         Assert.Equal(plants, Counts(Regions[0])["plant"]);
+        // A kind with no entity in the asset can be neither given nor taken.
+        Reload(entity => entity.type != EntityType.sunlight, relation => true);
+        GameScene.Run("give 5");
+        GameScene.Run("take 5");
+        Assert.Equal(3, Counts(Regions[0]).Values.Sum());
     }
 
     [Fact]

@@ -24,6 +24,7 @@ public struct Vector3
     internal Numerics.Vector3 N => new Numerics.Vector3(x, y, z);
 
     public static Vector3 zero => new Vector3();
+    public static Vector3 up => new Vector3(0, 1, 0);
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.N + b.N);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.N - b.N);
