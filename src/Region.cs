@@ -34,7 +34,7 @@ public class Region
             vertices[0] - Vector3.Cross(vertices[2] - vertices[0], vertices[1] - vertices[0]));
 
         entities = new Dictionary<EntityType, List<Entity>>();
-        foreach (EntityType entityType in new List<EntityType>(Config.Instance.entityPrefabs.Keys))
+        foreach (EntityType entityType in Config.Instance.entityPrefabs.Keys)
         {
             entities.Add(entityType, new List<Entity>());
         }
@@ -57,7 +57,7 @@ public class Region
             {
                 // Each type's share is a whole-number percentage of every entity in this region.
                 // For example, 2 of 7 gives 28.
-                int percentage = entitiesCount == 0 ? 0 : (int)((float)entity.Value.Count / (float)entitiesCount * 100);
+                int percentage = entitiesCount == 0 ? 0 : (int)((float)entity.Value.Count / entitiesCount * 100);
                 if ((relation.over && percentage > relation.threshold) || (!relation.over && percentage < relation.threshold))
                 {
                     int factor = relation.increase ? 1 : -1;
@@ -146,8 +146,7 @@ public class Region
     private void CreateEntity(Entity entity)
     {
         Vector3 pos = GetRandomPointInTriangle(vertices[0], vertices[1], vertices[2]);
-        Quaternion rotation = normalRotation;
-        entities[entity.entitySO.type].Add(GameObject.Instantiate(entity, pos, rotation));
+        entities[entity.entitySO.type].Add(GameObject.Instantiate(entity, pos, normalRotation));
         Graph.Instance.CountEntity(entity.entitySO.type, 1);
         entitiesCount++;
     }
