@@ -49,7 +49,7 @@ public class Player : MonoBehaviour
             if (region.GetAdjacentRegions().Contains(raycastedRegion))
             {
                 regionFound = true;
-                selectedRegion = Planet.Instance.Regions[raycastHit.triangleIndex];
+                selectedRegion = raycastedRegion;
                 triangleLineRenderer.enabled = true;
                 selectedRegion.DrawTriangle(triangleLineRenderer);
             }
