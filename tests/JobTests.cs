@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs J1-J15 through the example's scene and commands, then the rules that they rest on.
+/// Each job of the game through the example's scene and commands, then the rules that they rest on.
 /// </summary>
 public class JobTests
 {
@@ -74,7 +74,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_ConfigLoadsTheAssetAndDropsRelationsOfKindsWithoutPrefab()
+    public void ConfigLoadsTheAssetAndDropsRelationsOfKindsWithoutPrefab()
     {
         Load();
         Assert.Equal(6, Config.Instance.entityTypes.Count);
@@ -94,7 +94,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_RegionsAreTrianglesWithEdgeNeighbours()
+    public void RegionsAreTrianglesWithEdgeNeighbours()
     {
         Load();
         Assert.Equal(8, Regions.Count);
@@ -103,7 +103,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_RegionsStartWithThreeAndSpawningStopsAtFifteen()
+    public void RegionsStartWithThreeAndSpawningStopsAtFifteen()
     {
         Load();
         Assert.All(Regions, region => Assert.Equal(3, Counts(region).Values.Sum()));
@@ -114,7 +114,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_StepComesFromOneSnapshotAndChangesAtLeastOne()
+    public void StepComesFromOneSnapshotAndChangesAtLeastOne()
     {
         Load();
         // Plant over 20 adds a herbivore, water under 20 a cloud (at least one each); water and
@@ -130,7 +130,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_SlidersShowEachKindsShare()
+    public void SlidersShowEachKindsShare()
     {
         Load();
         GameScene.Run("give 0");
@@ -143,7 +143,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_J7_ClickOnHighlightedNeighbourStepsAndMoves()
+    public void ClickOnHighlightedNeighbourStepsAndMoves()
     {
         Load();
         GameScene.Run("wait 600");
@@ -164,7 +164,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_KeyELogsTheRegionUnderTheMouse()
+    public void KeyELogsTheRegionUnderTheMouse()
     {
         Load();
         GameScene.Run("wait 600");
@@ -175,7 +175,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_ButtonsGiveAndTakeInThePlayersRegion()
+    public void ButtonsGiveAndTakeInThePlayersRegion()
     {
         Load();
         int plants = Counts(Regions[0])["plant"];
@@ -191,7 +191,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_J11_J12_CameraTurnsToPlayerThenOrbitsAndZooms()
+    public void CameraTurnsToPlayerThenOrbitsAndZooms()
     {
         Load();
         Transform camera = Camera.main.transform;
@@ -211,7 +211,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_SpinsTenDegreesASecond()
+    public void SpinsTenDegreesASecond()
     {
         Load();
         GameScene.Run("wait 49");
@@ -220,7 +220,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_ShowRevealsTheSliders()
+    public void ShowRevealsTheSliders()
     {
         Load();
         Assert.DoesNotContain(GameScene.Sliders, slider => slider.gameObject.activeSelf);
@@ -229,7 +229,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_SceneLoadBuildsAFreshSceneAndAnUnknownNameChangesNothing()
+    public void SceneLoadBuildsAFreshSceneAndAnUnknownNameChangesNothing()
     {
         Load();
         Planet planet = Planet.Instance;
