@@ -51,15 +51,16 @@ public class Config : MonoBehaviour
         // dictionary follows this list.
         entityTypes = new List<EntityType>(entityPrefabs.Keys);
         entityRelations = new Dictionary<EntityType, List<RelationScriptableObject>>();
+        foreach (EntityType entityType in entityTypes)
+        {
+            entityRelations.Add(entityType, new List<RelationScriptableObject>());
+        }
         foreach (RelationScriptableObject relation in config.relations)
         {
             // A relation whose source or target type has no prefab is dropped, so the lookups in
             // Region never miss on typeEffected.
             if (!entityTypes.Contains(relation.type) || !entityTypes.Contains(relation.typeEffected))
                 continue;
-
-            if (!entityRelations.ContainsKey(relation.type))
-                entityRelations.Add(relation.type, new List<RelationScriptableObject>());
 
             entityRelations[relation.type].Add(relation);
         }

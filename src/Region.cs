@@ -53,7 +53,7 @@ public class Region
 
         foreach (var entity in entities)
         {
-            foreach (RelationScriptableObject relation in config.entityRelations.GetValueOrDefault(entity.Key, new List<RelationScriptableObject>()))
+            foreach (RelationScriptableObject relation in config.entityRelations[entity.Key])
             {
                 // Each type's share is a whole-number percentage of every entity in this region.
                 // For example, 2 of 7 gives 28.
